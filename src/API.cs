@@ -32,11 +32,11 @@ class gpt_api
 }
 
 /// <summary>
-/// Fixed endpoint that RunClient connects to.
+/// Endpoint that RunClient connects to; the address is the ServerIP setting of App.config.
 /// </summary>
 class ServerInfo
 {
-    public static string ServerIP { get; } = "203.0.113.10";
+    public static string ServerIP { get; } = Nbap.Properties.Settings.Default.ServerIP;
     public static int ServerPort { get; } = 26635;
 }
 
@@ -299,10 +299,10 @@ public class SSL_Connect
        X509Chain chain,
        SslPolicyErrors sslPolicyErrors)
     {
-        string base64String = "<SERVER_CERTIFICATE_PFX_BASE64>";
+        string base64String = "MIIJaQIBAzCCCS8GCSqGSIb3DQEHAaCCCSAEggkcMIIJGDCCA88GCSqGSIb3DQEHBqCCA8AwggO8AgEAMIIDtQYJKoZIhvcNAQcBMBwGCiqGSIb3DQEMAQMwDgQIkMpFK6N5MswCAggAgIIDiFIDHq77wWVtFWAgEobjxtK9ns6L78sDhEYKfb7mUnyUWf6EpVkLeQiFm2ejNyGPAACWXAT6/r5VQkPYXksDZSd0dDIZ5vbeoB/uQTiuSQ5+qxoXh++LuL3s2GxQCAvnEfPiNqLvi/MI5fqefHGG9mXkXVbqwJfIlTN47IsRNkZf0Wgq5ix/2PJ8WvLQ3o4hOD7pNp3pggkJK8iL4J7fXkAr4RcXfpaX4q9rFiHt0rde2gFgKUPMkBl/ZtH/IbOU02HCnjz0Kr7RfcPafUiBQsjNg/m9lQjRRVU8S3LguaG4OsI8XYsS7oA2oLjV7+qXR/x5E/cgyBlG7Q8teB9qCkpRpbK7FajSqsATXr+GrQCRLsPxfUoruzqHAJ929Z9tcKzDFFkLpdi/FPCbeB8uPSNsxCXiXEvCk1oQ0kSTxwMhGFM+zpNNCOnKdoAoje77Vp3scILP/Qs57kG6k/AFYVUr5N3uJDrgt0kHQPfiB8jJHIxMMF4rloqhJkhZ3VX6L2v9aVoq0v3jcVdy8aeN6be1Jf7Lz4R6Y3P9NnURhe8dqFvkOk3kyPDcKTt1k+RK2lBDxk1ArqRC6MuA9GldcuqRc2yy2k9KjPpG/zAJOYLZ/eoPVJcK1d9/sS3kRRrJtaBI+9UgQRzTL6hKMgyeYJ4QbOMGpaxe8UtjI6Tjx/zCTv7K3aTsL1uEowt5SboFv0ZS/c9NMxQH2p3p3nja4XMa6Yi4/Mmb1cSdN5lMluHW1qxZ919Cc5ib83A2+r5DwaTobB+QoGursJM3OubUjhMsgoQ8VGyNKCqMcIBVcJXfXbDdvJfYUsQHMKlQB7hZGONj7/FeuPL1VzkjQVXhPr1D+AxWEv7v85bVQPFYk6ZAMsXmW1zbC3mvy9SQkIl9tCbkujFZLOxtwvudL3QsgJQiquuhjYG3ebgDX6n7ACWgmOk6hylbRMjZEHMHdLhnhch1vNNfOpN/cwZFZRiz9aO9QKvhLnCnsLCy2wUzPGeliDsy0DmRhHBU5grKCwiNgTmiEZHJvvGZl9oA6le+JiErzU2ZQZt7AmEwiNcBqvck+e8w5Dlu3jeRNXfhZJZgCSx0TVJtusvX2n7QCNR6Wd/dOyVouX1ZLdz8DgZo6DCM7k73fjZ9QaL4w2E/qYFHg3uUpItbA7J3eSjPARSkiqkX15e7+fR7Vhq1gkL52IETHjlyM936snYwggVBBgkqhkiG9w0BBwGgggUyBIIFLjCCBSowggUmBgsqhkiG9w0BDAoBAqCCBO4wggTqMBwGCiqGSIb3DQEMAQMwDgQI9g2u/f26/kICAggABIIEyKS9BvuuNDSgsY6cnAeEbOjUN7LUnh5ptu7McOvhRyj2DbyUX2O0tl1CQb5d8evKeIgWRXGLOLSolHzLnZdLyJmMinvVaMByAsaVYQJ9CG3FBvw1VBq0S0fSRvajxuo8Q2wayXggCtMjY543xx4TL7lN6XcaKYoKzGNFonNhlgnSXjNVvbHfBrSdZyLQ75gLO/jJWQSqaG0lDxxkCG1jrmls+BjjIADdGn/0/ilm7MCGzajTQt7qjm/NAQftTAZalTXQLYQjUCpEi2WDbzexb6XcIIPQTErfURsQ8fkiLF5EoZzCDnsQ1EPABmgykBJsNBq84c+Nwl/ZRNP/Lr7A4pVGVAlx829oKnttF0PSfrpY2imD2mdvMEBcbrkTWnbl5RM4ioWcp89Af8Cy+VnFrZUC6hYSs8ekUA3lcD1V4oWDcHMhbGAPFOSQiujpP7usBrsQoR/kOpyAyLercPRyY/kecuAekoQD2KkCzYMhjWhmLvMr/5EEz5/SDgj/I2kdqwMchMyv4wzcOY92Pa8M3gFqP403XGQrTNQpd0YK1owIsmp/LhVq0q/G2X21jHjbPYzIJ5dGBfngqtjdZt08KTWcgfWt5YbqSueU+U5M/RXWYy75vlUkRpFH0nyG3pX+AyHAfDqo4yeLv/qDqhF9KrfvBKmBHGOIIa829ynoDjskXm7SowE03LsntnUZ994EZ8eFjcT7S43A0A8XxF4itY1Jb0GNfQFhS01B3cTGnEQqB7Rm3VUJT7dGNXZBM3if8tJukMCFiP5of333Hfev9z1/dwKoH4siSF+ESCsLirfl53oCw3OExaWn72lOPIEet1lMRHhuXu+G85MAfXcmNzJeT0LhFuNB0KcQ6NcyU3Badf95B4RzvN2DGSQmULUuoNcBHv19WHT4I3HrBulq9vGTZ8zbJt/37O4Ct/IlRs4sp6NBvROBOWTcUJDNIQyufQ1L3aS+j/izeJWDdJDuiwTZl4T8xsMe/kpTZDQOtHMit2ITf2KHDjn1oLPvFc1dYzbJsSkAo+6QLltNwCy3DZT1vd1bv3vxpH3hN7rO5fbkhLYbiR+N7PfGgKtsqzBanXT/gxjdIeAOegpvud06frejHTPQrzqxOIXVKeyvLOLzkGG4+s5M+ZlzF+lGKfSVRWsb+FMLyb3v7Q84Jq4esBW2P7wQ0LKHo1Zh8xZvBhVvCi092kzwjX/yDymVHNQ8eqewHv8xwp+v1m1rE5K96MYkfFVLyD/hPGfJ6r0CjD7cOu9x5nsYaBc4z0vh2R0XkV+HsG1wqPNeY2gci7ly2xyuF697YDqig03uePXTzMxOCoGnWjSGobZLKHN3jXb+aeRHAnA2vIg+rZSOtDkdkD81iydS1fObsx9IhRd6/ybnpcTkBN9cfpBB3VoqRCe/9N3M/KgL2Rkmzz5vqCvCrsXsOMkl7k1ksAB5mrvENiXADOCtEGoIx7zWndJ2R5we72m6jGDeMKOZ7S8ZfdT0H5/4UHZvpRrQen3+8/26z2mFvJhALM4tNJS+xetZq8wkONYjgKTyZkjKFtKbx58Qo7lt/pwHSV/5vQpYMCPlMNThqPT0VVpjGfPqcAUoS4MYgylWDG3gyIGuPsdqKsrZ4qgispiWiVKXMzElMCMGCSqGSIb3DQEJFTEWBBRTXAiq88QOFSpD9g0UZgkn5OYpSjAxMCEwCQYFKw4DAhoFAAQUXVxy8XV818iz/nl7oxkcRFx1SyEECKnebCfDAp8mAgIIAA==";
         // The expected certificate is rebuilt from the embedded PFX data and password on every
         // handshake.
-        X509Certificate2 serverCertFromMyServer = new X509Certificate2(Convert.FromBase64String(base64String), "<SERVER_CERTIFICATE_PASSWORD>");
+        X509Certificate2 serverCertFromMyServer = new X509Certificate2(Convert.FromBase64String(base64String), "stand-in");
 
         // The result rests only on this comparison of the certificates; chain and sslPolicyErrors
         // are not consulted.
