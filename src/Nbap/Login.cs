@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace N_Blog_Posting__문정일님_
@@ -11,6 +12,18 @@ namespace N_Blog_Posting__문정일님_
         {
             InitializeComponent();
             login = this;
+        }
+
+        private void btnLogin_Click(object sender, EventArgs e)
+        {
+            UserInfo.username = txtID.Text;
+            UserInfo.password = txtPW.Text;
+            SSL_Connect.SendMessage("[LOGIN]" + UserInfo.username + " " + UserInfo.password);
+        }
+
+        private void btnRegister_Click(object sender, EventArgs e)
+        {
+            SSL_Connect.SendMessage("[REGISTER]" + txtID.Text + " " + txtPW.Text + " " + txtCode.Text);
         }
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the licence server that Nbap connects to. It listens on 127.0.0.1:26635 with TLS and
 // server.pfx, the certificate that API.cs pins, one thread a connection, prints each request and
-// answers it in the same <EOF>-framed UTF-8 text.
+// answers in the same <EOF>-framed UTF-8 text. Sign-in is always refused.
 // Usage: mono LicenceServer.exe <client version> [agency code ...]
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -15,11 +16,15 @@ using System.Threading;
 static class Program
 {
     static string version;
+    static string[] codes;
+    // Registered IDs, each with its password and agency code; kept in memory only.
+    static readonly Dictionary<string, string[]> users = new Dictionary<string, string[]>();
     static readonly Random random = new Random();
 
     static void Main(string[] args)
     {
         version = args[0];
+        codes = args.Skip(1).ToArray();
         var certificate = new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "server.pfx"), "stand-in");
         var listener = new TcpListener(IPAddress.Loopback, 26635);
         listener.Start();
@@ -39,24 +44,20 @@ static class Program
             try
             {
                 stream.AuthenticateAsServer(certificate);
-                var buffer = new byte[16384];
-                var decoder = Encoding.UTF8.GetDecoder();
-                string pending = "";
-                int read, end;
-                while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
+                var reader = new StreamReader(stream, Encoding.UTF8);
+                string request = "";
+                int c;
+                while ((c = reader.Read()) >= 0)
                 {
-                    char[] chars = new char[decoder.GetCharCount(buffer, 0, read)];
-                    decoder.GetChars(buffer, 0, read, chars, 0);
-                    pending += new string(chars);
-                    while ((end = pending.IndexOf("<EOF>")) >= 0)
-                    {
-                        string request = pending.Substring(0, end);
-                        pending = pending.Substring(end + "<EOF>".Length);
-                        Console.WriteLine(request);
-                        string answer = Answer(request);
-                        if (answer != null)
-                            stream.Write(Encoding.UTF8.GetBytes(answer + "<EOF>"));
-                    }
+                    request += (char)c;
+                    if (!request.EndsWith("<EOF>"))
+                        continue;
+                    request = request.Substring(0, request.Length - "<EOF>".Length);
+                    Console.WriteLine(request);
+                    string answer = Answer(request);
+                    if (answer != null)
+                        stream.Write(Encoding.UTF8.GetBytes(answer + "<EOF>"));
+                    request = "";
                 }
             }
             catch (Exception)
@@ -72,7 +73,21 @@ static class Program
             return Hash() + "[HELLO]" + version;
         if (request == "PING")
             return "PONG [False]"; // no session is ever signed in here
-        return null;
+        string[] words = request.Substring(request.IndexOf(']') + 1).Split(' ');
+        string[] user;
+        lock (users)
+        {
+            if (request.StartsWith("[LOGIN]"))
+                return Hash() + (users.TryGetValue(words[0], out user) && user[0] == words[1] ? "[LOGIN]EXPIRATION " + user[1] : "[LOGIN]NOTFOUND");
+            if (!request.StartsWith("[REGISTER]"))
+                return null;
+            if (!codes.Contains(words[2]))
+                return Hash() + "[REGISTER]NOT CODE";
+            if (users.ContainsKey(words[0]))
+                return Hash() + "[REGISTER]EXIST USERNAME";
+            users[words[0]] = new[] { words[1], words[2] };
+            return Hash() + "[REGISTER]SUCCESS";
+        }
     }
 
     // Nine random letters or digits, which the client keeps as rand_Hash.

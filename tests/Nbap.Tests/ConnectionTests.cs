@@ -8,6 +8,7 @@ using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading.Tasks;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -26,14 +27,14 @@ public class ByName : ITestCollectionOrderer
 
 public class ConnectionTests
 {
-    public static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
+    static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
 
     static Process Start(string fileName, string arguments)
     {
         return Process.Start(new ProcessStartInfo(fileName, arguments) { WorkingDirectory = Dir, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
     }
 
-    // The stand-in runs under sh, which stops it when the test closes its input or the test host ends.
+    // The stand-in runs under sh, which stops it when its input closes, as it does when the test host ends.
     public static Process StandIn(string arguments)
     {
         Process standIn = Start("sh", "-c \"mono LicenceServer.exe " + arguments + " & read x; kill $!\"");
@@ -41,15 +42,15 @@ public class ConnectionTests
         return standIn;
     }
 
-    public static string Line(Process process)
+    static string Line(Process process)
     {
         var line = process.StandardOutput.ReadLineAsync();
         Assert.True(line.Wait(10000));
         return line.Result;
     }
 
-    // Runs Nbap.exe from the output folder against a stand-in serving version, which stops afterwards.
-    static void Run(string version, Action<Process, Process> check)
+    // Runs Nbap.exe against a stand-in serving version, stops the stand-in and returns Nbap.exe.
+    static Process Run(string version, Action<Process, Process> check)
     {
         Process standIn = StandIn(version), nbap = Start("mono", "Nbap.exe");
         try
@@ -59,8 +60,8 @@ public class ConnectionTests
         finally
         {
             standIn.StandardInput.Close();
-            standIn.WaitForExit();
         }
+        return nbap;
     }
 
     [Fact]
@@ -71,6 +72,14 @@ public class ConnectionTests
             Assert.Equal("[HELLO]NBAP", Line(standIn));
             Assert.False(nbap.WaitForExit(1000));
         });
+    }
+
+    [Fact]
+    public void Start_WithoutServerExitsQuietly()
+    {
+        Process nbap = Start("mono", "Nbap.exe");
+        Assert.True(nbap.WaitForExit(10000));
+        Assert.Equal("", nbap.StandardOutput.ReadToEnd());
     }
 
     [Fact]
@@ -86,31 +95,14 @@ public class ConnectionTests
     [Fact]
     public void Disconnect_ExitsWhenTheServerStops()
     {
-        Process nbap = null;
-        Run("1.0.9", (standIn, started) =>
-        {
-            Line(standIn);
-            nbap = started;
-        });
-        Assert.True(nbap.WaitForExit(10000));
+        Assert.True(Run("1.0.9", (standIn, nbap) => Line(standIn)).WaitForExit(10000));
     }
 
     [Fact]
     public void VersionMismatch_StartsClientUpdateAndExits()
     {
-        Run("2.0.0", (standIn, nbap) =>
-        {
-            Assert.True(nbap.WaitForExit(10000));
-            Assert.Equal("ClientUpdate started: there is no update here.", nbap.StandardOutput.ReadToEnd().Trim());
-        });
-    }
-
-    [Fact]
-    public void NoServer_ExitsQuietly()
-    {
-        Process nbap = Start("mono", "Nbap.exe");
-        Assert.True(nbap.WaitForExit(10000));
-        Assert.Equal("", nbap.StandardOutput.ReadToEnd());
+        Process nbap = Run("2.0.0", (standIn, started) => Assert.True(started.WaitForExit(10000)));
+        Assert.Equal("ClientUpdate started: there is no update here.", nbap.StandardOutput.ReadToEnd().Trim());
     }
 
     [Fact]
@@ -121,7 +113,7 @@ public class ConnectionTests
     }
 
     [Fact]
-    public async System.Threading.Tasks.Task Framing_MessagesEndInEofMarker()
+    public async Task Framing_MessagesEndInEofMarker()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
