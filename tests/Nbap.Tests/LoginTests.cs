@@ -16,6 +16,7 @@ public class LoginTests
 
     static readonly Lazy<Login> Window = new Lazy<Login>(() =>
     {
+        // The test host reads no App.config, so the setting is pointed at the stand-in here.
         Nbap.Properties.Settings.Default["ServerIP"] = "127.0.0.1";
         standIn = ConnectionTests.StandIn("1.0.9 A100");
         SSL_Connect.RunClient();
