@@ -160,7 +160,7 @@ public class SSL_Connect
                 {
                     // The licence is the second space-separated word of the reply, so a reply
                     // ending in SUCCESS K42 gives K42.
-                    UserInfo.licesne = strReadMsg.Split(' ')[1].Split(' ')[0];
+                    UserInfo.license = strReadMsg.Split(' ')[1].Split(' ')[0];
                     // Set before Msgbox so the invoked delegate sees true and opens the main
                     // window.
                     Islogin = true;
@@ -170,7 +170,7 @@ public class SSL_Connect
 
                 else if (strReadMsg.Contains("EXPIRATION"))
                 {
-                    UserInfo.licesne = strReadMsg.Split(' ')[1];
+                    UserInfo.license = strReadMsg.Split(' ')[1];
                     Msgbox("라이센스가 만료되었습니다");
                 }
 
@@ -312,14 +312,14 @@ public class SSL_Connect
 
 
 /// <summary>
-/// Process-wide user state: program and version take part in the HELLO exchange, and licesne is
+/// Process-wide user state: program and version take part in the HELLO exchange, and license is
 /// filled from login replies.
 /// </summary>
 class UserInfo
 {
     public static string username { get; set; }
     public static string password { get; set; }
-    public static string licesne { get; set; }
+    public static string license { get; set; }
     public static string program = "NBAP";
     public static string version = "1.0.9";
 }

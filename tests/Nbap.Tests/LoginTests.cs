@@ -72,7 +72,7 @@ public class LoginTests
         CloseBox();
         Press("btnLogin", "lee", "pw1", "");
         Assert.Equal("라이센스가 만료되었습니다", Label());
-        Assert.Equal("A100", UserInfo.licesne);
+        Assert.Equal("A100", UserInfo.license);
     }
 
     [Fact]
